@@ -53,6 +53,7 @@ namespace FMReaderRO {
             this.butReadEJ = new System.Windows.Forms.ToolStripButton();
             this.butReadXML = new System.Windows.Forms.ToolStripButton();
             this.butOpenFile = new System.Windows.Forms.ToolStripButton();
+            this.butSave = new System.Windows.Forms.ToolStripButton();
             this.tab = new System.Windows.Forms.TabControl();
             this.tp1 = new System.Windows.Forms.TabPage();
             this.tp2 = new System.Windows.Forms.TabPage();
@@ -169,7 +170,8 @@ namespace FMReaderRO {
             this.butReadFM,
             this.butReadEJ,
             this.butReadXML,
-            this.butOpenFile});
+            this.butOpenFile,
+            this.butSave});
             this.ts.Location = new System.Drawing.Point(0, 0);
             this.ts.Name = "ts";
             this.ts.Size = new System.Drawing.Size(884, 25);
@@ -335,6 +337,17 @@ namespace FMReaderRO {
             this.butOpenFile.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
             this.butOpenFile.Click += new System.EventHandler(this.butOpenFile_Click);
             // 
+            // butSave
+            // 
+            this.butSave.Image = global::FMReaderRO.Properties.Resources.table;
+            this.butSave.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.butSave.ImageTransparentColor = System.Drawing.Color.Magenta;
+            this.butSave.Name = "butSave";
+            this.butSave.Size = new System.Drawing.Size(90, 20);
+            this.butSave.Text = "Save as .txt";
+            this.butSave.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+            this.butSave.Click += new System.EventHandler(this.butSave_Click);
+            // 
             // tab
             // 
             this.tab.Controls.Add(this.tp1);
@@ -462,5 +475,6 @@ namespace FMReaderRO {
         private System.Windows.Forms.ToolStripButton butReadEJ;
         private System.Windows.Forms.ToolStripButton butReadXML;
         private System.Windows.Forms.ToolStripButton butOpenFile;
+        private System.Windows.Forms.ToolStripButton butSave;
     }
 }

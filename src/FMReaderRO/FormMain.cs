@@ -428,19 +428,19 @@ namespace FMReaderRO {
                                 // Ro.ECR. Unknown prefixes leave it unchanged.
                                 switch (rec.GetFirst("Serial number prefix").ConvertedValue.ToString()) {
                                     case "VF":
-                                        Ro.ECR = Ro.EcrType.WELLETIX;
+                                        Ro.ECR = Ro.EcrType.VALMED;
                                         break;
                                     case "AC":
-                                        Ro.ECR = Ro.EcrType.LANNETOR;
+                                        Ro.ECR = Ro.EcrType.GIPTRONIC;
                                         break;
                                     case "DP":
-                                        Ro.ECR = Ro.EcrType.RENMEVIK;
+                                        Ro.ECR = Ro.EcrType.ADPOS;
                                         break;
                                     case "EC":
                                         Ro.ECR = Ro.EcrType.EXCEL;
                                         break;
                                     case "EL":
-                                        Ro.ECR = Ro.EcrType.TELBETEC;
+                                        Ro.ECR = Ro.EcrType.ELCOM;
                                         break;
                                 }
                             }
@@ -836,7 +836,7 @@ namespace FMReaderRO {
                 if (saveFileDialog.ShowDialog() == DialogResult.OK) {
                     try {
                         using (var sw = new StreamWriter(saveFileDialog.FileName, false, Program.Enc)) {
-                            List<DumpItem> lst = (List<DumpItem>)((DataGridView)tab.SelectedTab.Controls[0]).DataSource;
+                            List<DumpItem> lst = (List<DumpItem>)((BindingSource)((DataGridView)tab.SelectedTab.Controls[0]).DataSource).DataSource;
                             for (int i = 0; i < lst.Count; i++) {
                                 DumpItem item = lst[i];
                                 if (item.StructureName != "") {

@@ -36,6 +36,27 @@ namespace FMReaderRO
 			return txt;
 		}
 
+		// Translates the control's text and its children's, with the items of tool strips
+		// and status strips, their drop-down items and tool tips
+		public static void TranslateChildren(this Control control)
+		{
+			control.Text = control.Text.TranslateText();
+			foreach (Control child in control.Controls)
+				child.TranslateChildren();
+			if (control is ToolStrip strip)
+				foreach (ToolStripItem item in strip.Items)
+					TranslateItem(item);
+		}
+
+		static void TranslateItem(ToolStripItem item)
+		{
+			item.Text = item.Text.TranslateText();
+			item.ToolTipText = item.ToolTipText.TranslateText();
+			if (item is ToolStripDropDownItem dropDown)
+				foreach (ToolStripItem child in dropDown.DropDownItems)
+					TranslateItem(child);
+		}
+
 		// Incarcam textele
 		public static void LoadTranslationFile(string filename, Encoding enc)
 		{
