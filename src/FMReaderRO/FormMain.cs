@@ -208,6 +208,11 @@ namespace FMReaderRO {
         /// </summary>
         public void StartLoading(string msg, string msg2, int pfmaximum) {
             State = WindowState;
+            // The previous window closes by itself once loading is cleared; it is aborted below
+            // only if it has not closed by then.
+            if (progressThread != null) {
+                progressThread.Join(2000);
+            }
             loading = true;
             try {
                 if (progressThread != null && progressThread.IsAlive) {

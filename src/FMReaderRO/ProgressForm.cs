@@ -19,7 +19,9 @@ namespace FMReaderRO
 		public ProgressForm()
 		{
             Control.CheckForIllegalCrossThreadCalls = false;
-			this.Load += new EventHandler(this.ProgressForm_Load);
+			// Started once the window is on screen: Mono cannot hide a window that is still being
+			// shown.
+			this.Shown += new EventHandler(this.ProgressForm_Load);
 			this.InitializeComponent();
             this.TopMost = true;
 		}
@@ -72,6 +74,10 @@ namespace FMReaderRO
 			}
 			Thread thread = new Thread(delegate()
 			{
+				// Mono runs a window's calls only on the window's own thread, so this thread
+				// hands its work to that thread with Invoke.
+				this.Invoke((MethodInvoker)delegate
+				{
                 if (Max == -1)
                 {
                     pb.Maximum = 1000;
@@ -83,15 +89,18 @@ namespace FMReaderRO
                     pb.Style = ProgressBarStyle.Blocks;
                 }
 				pb.Value = 1;
+				});
 				while (true)
 				{
-					base.Refresh();
+					this.Invoke((MethodInvoker)base.Refresh);
 					// The loop ends only when FormMain.loading is false; closing the window also
 					// clears it, so a user-closed form stops this loop on its next pass.
 					if (!FormMain.loading)
 					{
 						break;
 					}
+                    this.Invoke((MethodInvoker)delegate
+                    {
                     // With an unknown total the bar's maximum is 1000, so a Step of 1000 or more
                     // shows as 0 instead of going past Maximum.
                     if (Max == -1 && Step >= 1000)
@@ -109,18 +118,20 @@ namespace FMReaderRO
                     {
                         label2.Text = Msg2 + " " + Step.ToString();
                     }
+                    });
                     Thread.Sleep(50);
 				}
 				
-				this.Close();
+				this.Invoke((MethodInvoker)this.Close);
 				try
 				{
-                    this.Dispose();
+                    this.Invoke((MethodInvoker)this.Dispose);
 				}
 				catch
 				{
 				}
 			});
+			thread.IsBackground = true;
 			thread.Start();
 		}
 
