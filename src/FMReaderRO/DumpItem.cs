@@ -38,11 +38,11 @@ namespace FMReaderRO {
                 case ContType.ZReportOrEventNumber:
                     return ToNumber(bytez);
                 case ContType.MoneyHEX:
-                    return NoDecimalPoint ? (decimal)ToNumber(bytez) : ToNumber(bytez) / 100m;
+                    return NoDecimalPoint ? (decimal)ToNumber(bytez) : ToNumber(bytez) * 0.01m;
                 case ContType.TaxPerc:
                     return ToNumber(bytez) / 100.0;
                 case ContType.CurrencyRate:
-                    return ToNumber(bytez) / 100000m;
+                    return ToNumber(bytez) * 0.00001m;
                 case ContType.DecimalPoint:
                     return bytez[0] == 0xAA ? 2 : 0;
                 case ContType.BOOL:
