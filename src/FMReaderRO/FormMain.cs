@@ -33,6 +33,8 @@ namespace FMReaderRO {
         string nl = Environment.NewLine;
         public static volatile bool loading = false;
         Thread progressThread;
+        ProgressForm progressForm;
+        static readonly bool IsMono = Type.GetType("Mono.Runtime") != null;
         /// <summary>
         /// Lines starting with these texts mark the EJ start. The hashed data of the first receipt
         /// begins on the line after them.
@@ -208,10 +210,16 @@ namespace FMReaderRO {
         /// </summary>
         public void StartLoading(string msg, string msg2, int pfmaximum) {
             State = WindowState;
-            // The previous window closes by itself once loading is cleared; it is aborted below
-            // only if it has not closed by then.
-            if (progressThread != null) {
-                progressThread.Join(2000);
+            if (IsMono) {
+                // Under Mono the windows of two threads share one X connection and can lock each
+                // other up, so there the progress window runs on this thread, without blocking it.
+                if (progressForm != null) {
+                    progressForm.Close();
+                }
+                loading = true;
+                progressForm = new ProgressForm();
+                progressForm.ShowModeless(msg, msg2, pfmaximum);
+                return;
             }
             loading = true;
             try {

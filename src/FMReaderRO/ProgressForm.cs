@@ -52,8 +52,25 @@ namespace FMReaderRO
             Msg2 = text2;
             label.Text = Msg;
             label2.Text = Msg2;
+			if (modeless)
+			{
+				base.Show();
+				return;
+			}
 			// This blocks the caller until the window closes.
 			base.ShowDialog();
+		}
+
+		private bool modeless;
+
+		/// <summary>
+		/// Shows the window on the caller's thread without blocking it. FormMain uses this under
+		/// Mono, whose windows on two threads share one X connection and can lock each other up.
+		/// </summary>
+		public void ShowModeless(string text, string text2, int maximum)
+		{
+			modeless = true;
+			ShowF(text, text2, maximum);
 		}
 
 		protected override void Dispose(bool disposing)
@@ -75,7 +92,10 @@ namespace FMReaderRO
 			Thread thread = new Thread(delegate()
 			{
 				// Mono runs a window's calls only on the window's own thread, so this thread
-				// hands its work to that thread with Invoke.
+				// hands its work to that thread with Invoke; a window that FormMain has already
+				// closed ends it.
+				try
+				{
 				this.Invoke((MethodInvoker)delegate
 				{
                 if (Max == -1)
@@ -128,6 +148,10 @@ namespace FMReaderRO
                     this.Invoke((MethodInvoker)this.Dispose);
 				}
 				catch
+				{
+				}
+				}
+				catch (InvalidOperationException)
 				{
 				}
 			});
