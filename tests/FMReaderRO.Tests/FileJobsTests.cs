@@ -87,13 +87,17 @@ namespace FMReaderRO.Tests {
         }
 
         [Fact]
-        public void OpenDump_CutShort_SaysFileIsNotComplete() {
+        public void OpenDump_BadFiles_SayWhy() {
             var fm = Samples.Fm();
-            var bin = Write("cut.bin", fm.Take(fm.Length - 32 - 100).ToArray());
+            var cut = Write("cut.bin", fm.Take(fm.Length - 32 - 100).ToArray());
+            fm[16] = 0x33;
+            var unknown = Write("unknown.bin", fm);
             form = Ui.Start();
-            Ui.Call(form, "LoadFile", bin, null);
+            Ui.Call(form, "LoadFile", cut, null);
             Assert.Contains("File is not complete!", Ui.Status(form));
             Assert.Equal(1, Ui.MessageBoxes);
+            Ui.Call(form, "LoadFile", unknown, null);
+            Assert.Contains("Invalid identificator code on possition 16: 0x33", Ui.Status(form));
         }
 
         [Fact]
@@ -136,6 +140,14 @@ namespace FMReaderRO.Tests {
             var rtb = (RichTextBox)Tab("tpEJ_F").Controls[0];
             rtb.Select(rtb.Text.IndexOf(text.Split('\r')[9].Trim('\n')), 1);
             Assert.Equal(Color.Pink, rtb.SelectionBackColor);
+        }
+
+        [Fact]
+        public void OpenEJ_WithoutHashes_SaysSo() {
+            var je = Write("nohash.JE", Samples.Enc.GetBytes("JE de la Z rap N 0001\r\nSC TEST SRL\r\n"));
+            form = Ui.Start();
+            Ui.Call(form, "LoadFile", je, null);
+            Assert.Equal("No hash found in file content!", Ui.Status(form));
         }
 
         [Fact]

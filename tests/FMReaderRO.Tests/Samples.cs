@@ -52,11 +52,11 @@ namespace FMReaderRO.Tests {
         public static readonly byte[] Logo = Enumerable.Range(0, 160).Select(i => (byte)(i % 5 == 0 ? 0x80 : 0)).ToArray();
 
         /// <summary>
-        /// A dump with headers 48 wide: production (prefix EL), fiscalization, headers, VAT
+        /// A dump with headers 48 wide: production (serial number prefix), fiscalization, headers, VAT
         /// rates, logo and two Z reports, then filler. zFlag is the Z reports' decimal point
         /// byte; 'U' stores them without decimals.
         /// </summary>
-        public static byte[] Fm(byte zFlag = 0xAA) {
+        public static byte[] Fm(byte zFlag = 0xAA, string prefix = "EL") {
             var dump = new Dump();
             var rates = new Dictionary<string, byte[]> {
                 ["VAT rate A"] = Be(1900, 2), ["VAT rate B"] = Be(900, 2), ["VAT rate C"] = Be(500, 2), ["VAT rate D"] = Be(0, 2),
@@ -67,7 +67,7 @@ namespace FMReaderRO.Tests {
             Dump.SymbolsPerRow = 48;
             var bytes = new List<byte>(new byte[16]);
             bytes.AddRange(Record(dump.GetManifList2018(), new Dictionary<string, byte[]> {
-                [Dump.DATE] = Date(2026, 10, 1, 10, 0), [Dump.SNPREF] = Text("EL", 2), [Dump.SN] = Text("00000001", 8)
+                [Dump.DATE] = Date(2026, 10, 1, 10, 0), [Dump.SNPREF] = Text(prefix, 2), [Dump.SN] = Text("00000001", 8)
             }));
             bytes.AddRange(Record(dump.GetFiscList2018(), rates));
             bytes.AddRange(Record(dump.GetFiscHeaders2018(), new Dictionary<string, byte[]> {
