@@ -397,8 +397,8 @@ namespace FMReaderRO {
                 add(sb, center("RAPORT FISCAL"));
                 add(sb, center("DETALIAT"));
                 // The period shown is the date of the first and last record, which relies on the
-                // list being sorted by date.
-                addLR(sb, "DE LA", list.FirstOrDefault().Date.ToString(dtf));
+                // list being sorted by date. The logo record has no date and is passed over.
+                addLR(sb, "DE LA", list.FirstOrDefault(d => d.Date != DateTime.MinValue).Date.ToString(dtf));
                 addLR(sb, "PANA LA", list.LastOrDefault().Date.ToString(dtf));
 
                 double totalA = 0;

@@ -72,6 +72,7 @@ namespace FMReaderRO.Tests {
             var lines = report.Split('\n').Select(l => l.TrimEnd('\r')).ToList();
             Assert.Equal("SC TEST SRL", lines[0].Trim());
             Assert.Contains(lines, l => l.StartsWith(" CIF ") && l.TrimEnd().EndsWith(" RO12345678"));
+            Assert.Contains("DE LA" + "01-10-2026".PadLeft(43), lines);
             Assert.Contains("DATA FISCALIZARII:", lines.Select(l => l.Trim()));
             Assert.Contains("A= 19%    B=  9%", lines.Select(l => l.Trim()));
             Assert.Contains("Rap. Fiscal" + "0002".PadLeft(37), lines);
