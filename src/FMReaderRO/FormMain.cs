@@ -943,6 +943,7 @@ namespace FMReaderRO {
             dgv1.AutoGenerateColumns = false;
             dgv1.Name = tp.Name;
             dgv1.Dock = DockStyle.Fill;
+            dgv1.CellDoubleClick += dgv1_CellDoubleClick;
             tp.Controls.Add(dgv1);
 
             var dgvTxtColType = new DataGridViewTextBoxColumn();

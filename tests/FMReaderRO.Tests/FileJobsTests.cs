@@ -166,7 +166,7 @@ namespace FMReaderRO.Tests {
             var je = Write("dropped.JE", Samples.Ej(Samples.Receipt1));
             form = Ui.Start();
             var data = new DataObject(DataFormats.FileDrop, new[] { je });
-            Ui.Call(form, "FormMain_DragDrop", form, new DragEventArgs(data, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy));
+            Ui.Call(form, "OnDragDrop", new DragEventArgs(data, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy));
             Assert.Contains("PAINE 1 x 4.50", Ui.View(Tab("tpEJ_F")));
             Assert.EndsWith("receipts: 1.", Ui.Status(form));
         }
@@ -207,7 +207,7 @@ namespace FMReaderRO.Tests {
             Ui.Answer(f => f is FormBmp && Close(f, ref shown));
             Ui.Get<TabControl>(form, "tab").SelectedTab = Tab("tp1");
             grid.CurrentCell = row.Cells[2];
-            Ui.Call(form, "dgv1_CellDoubleClick", grid, new DataGridViewCellEventArgs(2, row.Index));
+            Ui.Call(grid, "OnCellDoubleClick", new DataGridViewCellEventArgs(2, row.Index));
             Assert.Equal(new Size(320, 256), shown);
 
             Assert.Contains(" 4000123456", ((RichTextBox)Tab("tp2").Controls[0]).Lines.Last(l => l.Length > 0));
@@ -231,11 +231,11 @@ namespace FMReaderRO.Tests {
             Ui.Get<ToolStripMenuItem>(form, "userModeToolStripMenuItem").PerformClick();
             Assert.Equal(new[] { "tp2", "tpEJ_F" }, tabs.Cast<TabPage>().Select(t => t.Name));
 
-            Ui.Call(form, "cbCommType_DropDownItemClicked", form, new ToolStripItemClickedEventArgs(Ui.Get<ToolStripMenuItem>(form, "tCPToolStripMenuItem")));
+            Ui.Get<ToolStripMenuItem>(form, "tCPToolStripMenuItem").PerformClick();
             Assert.True(Ui.Get<ToolStripTextBox>(form, "tbIp").Visible);
             Assert.False(Ui.Get<ToolStripComboBox>(form, "cbPort").Visible);
             Assert.Equal("TCP", Ui.Get<ToolStripDropDownButton>(form, "cbCommType").Text);
-            Ui.Call(form, "cbCommType_DropDownItemClicked", form, new ToolStripItemClickedEventArgs(Ui.Get<ToolStripMenuItem>(form, "serialPortToolStripMenuItem")));
+            Ui.Get<ToolStripMenuItem>(form, "serialPortToolStripMenuItem").PerformClick();
             Assert.False(Ui.Get<ToolStripTextBox>(form, "tbIp").Visible);
             Assert.True(Ui.Get<ToolStripComboBox>(form, "cbPort").Visible);
         }
