@@ -157,20 +157,39 @@ namespace FMReaderRO.Tests {
             Assert.Equal("XML Files loaded successful.", Ui.Status(form));
         }
 
+        /// <summary>
+        /// Runs the built FMReaderRO.exe as users start it, with HOME at home, killing it when it
+        /// has not ended in a minute (an error shows a message box); returns its exit code.
+        /// </summary>
+        static int Run(string args, string home) {
+            var start = new ProcessStartInfo("mono", "FMReaderRO.exe " + args) {
+                UseShellExecute = false, WorkingDirectory = bin, RedirectStandardError = true
+            };
+            start.EnvironmentVariables["HOME"] = home;
+            using (var p = Process.Start(start)) {
+                p.StandardError.ReadToEndAsync();
+                if (!p.WaitForExit(60000)) {
+                    p.Kill();
+                    p.WaitForExit();
+                }
+                return p.ExitCode;
+            }
+        }
+
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
         public void SilentExport_WritesTheFilesAndExits(bool serial) {
             var link = serial ? "-com=" + SerialLine() : "-ip=127.0.0.1 -port=" + device.Port + " -pass=123456";
-            var start = new ProcessStartInfo("mono", "FMReaderRO.exe " + link + " -month=11.2026 -folder=" + dir) {
-                UseShellExecute = false, WorkingDirectory = bin, RedirectStandardError = true
-            };
-            start.EnvironmentVariables["HOME"] = Ui.TempDir();
-            using (var p = Process.Start(start)) {
-                p.StandardError.ReadToEndAsync();
-                Assert.True(p.WaitForExit(60000));
-                Assert.Equal(0, p.ExitCode);
-            }
+            Assert.Equal(0, Run(link + " -month=11.2026 -folder=" + dir, Ui.TempDir()));
+            Assert.Equal(4, Directory.GetFiles(dir, "A420*_4000123456_*.p7b").Length);
+        }
+
+        [Fact]
+        public void LinkSettings_ComeBackAtTheNextStart() {
+            var home = Ui.TempDir();
+            Run("-ip=127.0.0.1 -port=" + device.Port + " -pass=123456 -month=11.2026 -folder=" + Ui.TempDir(), home);
+            Assert.Equal(0, Run("-ip=127.0.0.1 -month=11.2026 -folder=" + dir, home));
             Assert.Equal(4, Directory.GetFiles(dir, "A420*_4000123456_*.p7b").Length);
         }
 

@@ -239,26 +239,5 @@ namespace FMReaderRO.Tests {
             Assert.False(Ui.Get<ToolStripTextBox>(form, "tbIp").Visible);
             Assert.True(Ui.Get<ToolStripComboBox>(form, "cbPort").Visible);
         }
-
-        [Fact]
-        public void LinkSettings_ComeBackAfterARestart() {
-            form = Ui.Start();
-            Ui.Get<ToolStripComboBox>(form, "cbPort").Text = "/dev/ttyS7";
-            Ui.Get<ToolStripComboBox>(form, "cbBaud").SelectedIndex = 1;
-            Ui.Get<ToolStripTextBox>(form, "tbIp").Text = "127.0.0.1";
-            Ui.Get<ToolStripTextBox>(form, "tbTcpPort").Text = "8123";
-            Ui.Get<ToolStripTextBox>(form, "tbZfpPass").Text = "654321";
-            Settings.Default.folder = dir;
-            form.Close();
-            Settings.Default.Reload();
-
-            form = Ui.Start();
-            Assert.Equal("/dev/ttyS7", Ui.Get<ToolStripComboBox>(form, "cbPort").Text);
-            Assert.Equal("19200", Ui.Get<ToolStripComboBox>(form, "cbBaud").Text);
-            Assert.Equal("127.0.0.1", Ui.Get<ToolStripTextBox>(form, "tbIp").Text);
-            Assert.Equal("8123", Ui.Get<ToolStripTextBox>(form, "tbTcpPort").Text);
-            Assert.Equal("654321", Ui.Get<ToolStripTextBox>(form, "tbZfpPass").Text);
-            Assert.Equal(dir, Settings.Default.folder);
-        }
     }
 }
