@@ -209,7 +209,8 @@ namespace FMReaderRO
             int threshold = 127;
             int pixelCount = bitmap.Height * bitmap.Width;
             int pixelPosition = 0;
-            BitArray bits = new BitArray(pixelCount);
+            // Whole bytes only, as the size fields above.
+            BitArray bits = new BitArray(pixelCount / 8 * 8);
 
             // Rows are written bottom-up, as a positive BMP height expects.
             for (int h = bitmap.Height - 1; h >= 0; h--)
@@ -221,7 +222,9 @@ namespace FMReaderRO
                     // Reverses the bit order within each byte, because BitArray.CopyTo puts bit 0
                     // in the low bit. For example, position 0 maps to 7 and position 9 maps to 14.
                     int n1 = 8 - (pixelPosition % 8) + (pixelPosition - (pixelPosition % 8)) - 1;
-                    bits[n1] = avg > threshold;
+                    // The leftover pixels of a last partial byte map past the end and are dropped.
+                    if (n1 < bits.Length)
+                        bits[n1] = avg > threshold;
                     pixelPosition++;
                 }
             }
@@ -284,10 +287,16 @@ namespace FMReaderRO
                         (lines - i - 1) * (PIXELS_IN_LINE / 8) + 2, out_ci);
                 }
 
-                // Inverts every bit so a palette-0 (black) pixel becomes a set bit. The 2-byte
-                // header is skipped.
+                // Inverts the image's own bits of each line so a palette-0 (black) pixel becomes a
+                // set bit. The 2-byte header, the row padding and the unfilled rest of a line stay
+                // clear (white).
+                int width = BitConverter.ToInt32(bitmapData, 18);
                 for (int i = 2; i < arr.Length; ++i)
-                    arr[i] = (byte)((~arr[i]));
+                {
+                    int x = (i - 2) % (PIXELS_IN_LINE / 8) * 8;
+                    if (x < width)
+                        arr[i] = (byte)((~arr[i]) & (0xFF << Math.Max(0, x + 8 - width)));
+                }
             }
             return arr;
         }

@@ -119,9 +119,9 @@ namespace FMReaderRO {
                 cbPort.Text = Settings.Default.port;
             } catch { }
             try {
-                // A saved index past the end of the list throws and falls back to 4, which is
-                // "115200" in the list above.
-                cbBaud.SelectedIndex = Settings.Default.baudIdx;
+                // A saved index outside the list, such as the -1 of an unknown -baud rate, throws
+                // and falls back to 4, which is "115200" in the list above.
+                cbBaud.SelectedItem = baudRatesArr[Settings.Default.baudIdx];
             } catch {
                 cbBaud.SelectedIndex = 4;
             }
@@ -903,13 +903,16 @@ namespace FMReaderRO {
                     } catch {
                         // A failed parse is retried once with the other row width (35 or 48),
                         // because the record layouts depend on Dump.SymbolsPerRow. If the retry
-                        // also fails, its exception reaches the outer catch.
+                        // also fails, or the width is neither, that exception reaches the outer
+                        // catch.
                         if (Dump.SymbolsPerRow == 35) {
                             Dump.SymbolsPerRow = 48;
                             records = LoadFM(tp1, tp2, tp3, bytez);
                         } else if (Dump.SymbolsPerRow == 48) {
                             Dump.SymbolsPerRow = 35;
                             records = LoadFM(tp1, tp2, tp3, bytez);
+                        } else {
+                            throw;
                         }
                     }
                     // Records are sorted by date, then by number. On a tie, a Z report comes after
@@ -1193,7 +1196,7 @@ namespace FMReaderRO {
                             byte[] resp = fp.GetResponse(null);
                             // A reply whose second byte is 0x40 ends the EJ. Every other reply
                             // loses its first byte and becomes one line ending in CR LF.
-                            if (resp != null && resp.Length > 0 && resp[1] == 0x40) break;
+                            if (resp != null && resp.Length > 1 && resp[1] == 0x40) break;
                             ProgressForm.Step++;
                             byte[] arrBytez = new byte[resp.Length - 1];
                             Array.Copy(resp, 1, arrBytez, 0, arrBytez.Length);
@@ -1311,11 +1314,11 @@ namespace FMReaderRO {
                                 fs.Close();
                             }
                         } catch (FPException ex) {
-                            // Error code 4 skips this report and moves firstInd up by one.
-                            // firstInd is the start of the range asked for in the period file
-                            // below.
+                            // Error code 4 skips this report. While no report has been read yet,
+                            // it also moves firstInd up by one; firstInd is the start of the
+                            // range asked for in the period file below.
                             if (ex.ErrorCode == 4) {
-                                firstInd++;//ignore currentReceiptNumber and go to the next
+                                if (i == firstInd) firstInd++;//ignore currentReceiptNumber and go to the next
                             } else {
                                 throw;
                             }
@@ -1426,7 +1429,8 @@ namespace FMReaderRO {
                             var bytesCnt = ((msb << 8) + lsb);
                             // Waits until the whole block plus its two CRC bytes is buffered,
                             // measuring from the last good block against the port's ReadTimeout.
-                            // DoEvents keeps the window responsive while polling.
+                            // DoEvents keeps the window responsive while polling. A block that
+                            // has not come by then fails the read as a timeout.
                             while ((DateTime.Now - lastTime).TotalMilliseconds < fp.port.ReadTimeout) {
                                 if (fp.port.Available >= (bytesCnt + 2)) {
                                     var arrData = new byte[bytesCnt];
@@ -1448,6 +1452,9 @@ namespace FMReaderRO {
                                     Thread.Sleep(50);
                                     Application.DoEvents();
                                 }
+                            }
+                            if ((DateTime.Now - lastTime).TotalMilliseconds >= fp.port.ReadTimeout) {
+                                throw new FPException(FPLibError.TIMEOUT);
                             }
                         }
                         if (!string.IsNullOrEmpty(fileName) && data.Count > 0) {
@@ -1691,6 +1698,7 @@ namespace FMReaderRO {
         }
 
         private void FormMain_FormClosing(object sender, FormClosingEventArgs e) {
+            var translate = Settings.Default.Translate;
             try {
                 Settings.Default.port = cbPort.Text;
                 Settings.Default.baudIdx = cbBaud.SelectedIndex;
@@ -1702,7 +1710,7 @@ namespace FMReaderRO {
                 Settings.Default.Save();
             } catch { }
             try {
-                if (Settings.Default.Translate) {
+                if (translate) {
                     Translator.SaveToTranslate("to_translate.txt", Program.Enc);
                 }
             } catch { }

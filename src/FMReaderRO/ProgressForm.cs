@@ -108,7 +108,7 @@ namespace FMReaderRO
                     pb.Maximum = Max;
                     pb.Style = ProgressBarStyle.Blocks;
                 }
-				pb.Value = 1;
+				pb.Value = Math.Min(1, pb.Maximum);
 				});
 				while (true)
 				{

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using FMReaderRO;
 using Xunit;
 
@@ -41,6 +42,25 @@ namespace FMReaderRO.Tests {
             Assert.Equal(Color.White.ToArgb(), bmp.GetPixel(1, 0).ToArgb());
             Assert.Equal(Color.Black.ToArgb(), bmp.GetPixel(39, 1).ToArgb());
             Assert.Equal(Color.White.ToArgb(), bmp.GetPixel(39, 0).ToArgb());
+        }
+
+        [Fact]
+        public void PrinterLogo_LeftoverPixelsDropped_NarrowLinesStayWhite() {
+            using (var odd = new Bitmap(100, 3)) {
+                Assert.Equal(62 + 37, odd.ToMonochromeByteArray().Length);
+            }
+            var file = Path.Combine(Ui.TempDir(), "logo.bmp");
+            using (var bmp = new Bitmap(96, 3)) {
+                using (var g = Graphics.FromImage(bmp)) {
+                    g.Clear(Color.White);
+                }
+                bmp.SetPixel(0, 0, Color.Black);
+                File.WriteAllBytes(file, bmp.ToMonochromeByteArray());
+            }
+            var printer = BitmapExtensions.ToPossifyByteArr(file);
+            Assert.Equal(2 + 72 * 3, printer.Length);
+            Assert.Equal(0x80, printer[2]);
+            Assert.All(printer.Skip(3), b => Assert.Equal(0, b));
         }
 
         [Theory]

@@ -97,6 +97,13 @@ namespace FMReaderRO.Tests {
             Assert.Contains("TL A" + "46.90".PadLeft(44, '_'), report);
             Assert.Contains("RL 4000123456", report);
             Assert.Contains("SC EXEMPLU COMERT SRL", Ui.View(Tab("tp2")));
+
+            // An empty fiscal memory: the progress window takes a total of 0 and still closes.
+            device.Memory = new byte[0];
+            Ui.Answer(Ui.FileName(Path.Combine(dir, "empty.MF")));
+            Ui.Call(form, "ReadFM");
+            Ui.Pump(() => !Application.OpenForms.OfType<ProgressForm>().Any(), 5000);
+            Assert.Empty(Application.OpenForms.OfType<ProgressForm>());
         }
 
         [Fact]
@@ -155,6 +162,17 @@ namespace FMReaderRO.Tests {
                 Directory.GetFiles(dir).Select(Path.GetFileName).OrderBy(n => n));
             Assert.Contains("NrZ=\"0002\"", File.ReadAllText(Path.Combine(dir, "A4203_4000123456_0002.p7b")));
             Assert.Equal("XML Files loaded successful.", Ui.Status(form));
+
+            // A missing report in the middle is skipped; the period file still starts at the first.
+            device.Journal.RemoveAll(d => d.Kind == 'Z' && d.Z == 2);
+            Settings.Default.folder = Ui.TempDir();
+            Ui.Answer(Ui.On<FormXML>(f => {
+                Ui.Find<NumericUpDown>(f, "nudYear").Value = 2026;
+                Ui.Find<NumericUpDown>(f, "nudMonth").Value = 11;
+            }), Ui.FolderOk);
+            Ui.Get<ToolStripButton>(form, "butReadXML").PerformClick();
+            Assert.Equal(new[] { "A4200_4000123456_0001_0003.p7b", "A4203_4000123456_0001.p7b", "A4203_4000123456_0003.p7b" },
+                Directory.GetFiles(Settings.Default.folder).Select(Path.GetFileName).OrderBy(n => n));
         }
 
         /// <summary>
@@ -180,7 +198,7 @@ namespace FMReaderRO.Tests {
         [InlineData(false)]
         [InlineData(true)]
         public void SilentExport_WritesTheFilesAndExits(bool serial) {
-            var link = serial ? "-com=" + SerialLine() : "-ip=127.0.0.1 -port=" + device.Port + " -pass=123456";
+            var link = serial ? "-com=" + SerialLine() + " -baud=1234" : "-ip=127.0.0.1 -port=" + device.Port + " -pass=123456";
             Assert.Equal(0, Run(link + " -month=11.2026 -folder=" + dir, Ui.TempDir()));
             Assert.Equal(4, Directory.GetFiles(dir, "A420*_4000123456_*.p7b").Length);
         }
