@@ -150,9 +150,8 @@ namespace Normevio {
       if (IsWorkingOnSerial) {
         serialPort.DiscardInBuffer();
       } else {
-        // Reads at most one 1024-byte chunk of what is pending, so input larger than buf can
-        // remain after this call.
-        if (clientSock.Available > 0) {
+        // Reads what is pending in 1024-byte chunks until nothing is left.
+        while (clientSock.Available > 0) {
           clientSock.Receive(buf);
         }
       }
@@ -209,11 +208,13 @@ namespace Normevio {
     }
 
     /// <summary>
-    /// Only the socket is released; a serial port is left as Close left it.
+    /// Releases the socket or the serial port.
     /// </summary>
     public void Dispose() {
       if (clientSock != null)
         clientSock.Close();
+      if (serialPort != null)
+        serialPort.Close();
     }
   }
 }

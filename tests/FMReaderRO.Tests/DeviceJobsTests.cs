@@ -81,6 +81,11 @@ namespace FMReaderRO.Tests {
             Assert.True((bool)Ui.Call(form, "FindFU"));
             Assert.Equal("Fiscal device found:  VF12345678", Ui.Status(form));
             Assert.Equal(1, Ui.MessageBoxes);
+
+            var port = new Normevio.FPPort(Ui.Get<ToolStripComboBox>(form, "cbPort").Text, 115200);
+            port.Open();
+            port.Dispose();
+            Assert.False(port.IsOpen);
         }
 
         [Theory]
