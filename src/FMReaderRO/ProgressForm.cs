@@ -21,7 +21,7 @@ namespace FMReaderRO
             Control.CheckForIllegalCrossThreadCalls = false;
 			// Started once the window is on screen: Mono cannot hide a window that is still being
 			// shown.
-			this.Shown += new EventHandler(this.ProgressForm_Load);
+			this.Shown += new EventHandler(this.ProgressForm_Shown);
 			this.InitializeComponent();
             this.TopMost = true;
 		}
@@ -42,7 +42,7 @@ namespace FMReaderRO
 
         public void ShowF(string text, string text2, int maximum)
 		{
-            // A maximum of -1 means the total is unknown and Load switches the bar to marquee.
+            // A maximum of -1 means the total is unknown and Shown switches the bar to marquee.
             if (maximum > -1)
             {
                 Max = maximum;
@@ -82,7 +82,7 @@ namespace FMReaderRO
 			base.Dispose(disposing);
 		}
 
-		private void ProgressForm_Load(object sender, EventArgs e)
+		private void ProgressForm_Shown(object sender, EventArgs e)
 		{
 			if (Properties.Settings.Default.Translate)
 			{
