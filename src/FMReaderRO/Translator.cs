@@ -84,10 +84,10 @@ namespace FMReaderRO
 						string[] splitted = line.Split(splitter_inline_text.ToCharArray(), 2, StringSplitOptions.RemoveEmptyEntries);
 						if (splitted.Length > 1)
 						{
-							string ro = splitted[0], en = splitted[1];
+							string en = splitted[0], ro = splitted[1];
 							// The first entry for a key wins; later duplicates are ignored.
-							if (!Dictionary.ContainsKey(ro))
-								Dictionary.Add(ro, en);
+							if (!Dictionary.ContainsKey(en))
+								Dictionary.Add(en, ro);
 						}
 						else
 						{
@@ -116,9 +116,9 @@ namespace FMReaderRO
 					try
 					{
 						string[] splitted = line.Split(splitter_inline_text.ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-						string ro = splitted[0];
-						if (!ToTranslate.Contains(ro))
-							ToTranslate.Add(ro);
+						string en = splitted[0];
+						if (!ToTranslate.Contains(en))
+							ToTranslate.Add(en);
 					}
 					catch { }
 			}
