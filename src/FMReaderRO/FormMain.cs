@@ -542,7 +542,7 @@ namespace FMReaderRO {
                             // 85 is the code of 'U', the same no-decimal flag checked while
                             // parsing. It switches amounts and VAT rounding to whole numbers for
                             // this and later records until another Z report changes it.
-                            if (rec.GetFirst("Decimal point").Value[0] == (byte)85) {
+                            if (rec.GetFirst("Decimal point").Value[0] == 85) {
                                 setDoubleFormat(0, "#0");
                             } else {
                                 setDoubleFormat(2, "#0.00");
@@ -579,8 +579,8 @@ namespace FMReaderRO {
                             double itB = double.Parse(rec.GetFirst("Daily customer turnover VAT group B").ConvertedValue.ToString());
                             double itC = double.Parse(rec.GetFirst("Daily customer turnover VAT group C").ConvertedValue.ToString());
                             double itD = double.Parse(rec.GetFirst("Daily customer turnover VAT group D").ConvertedValue.ToString());
-                            double dtE2 = double.Parse(rec.GetFirst("Daily customer turnover VAT group E").ConvertedValue.ToString());
-                            double dtF2 = double.Parse(rec.GetFirst("Daily customer turnover Alte tax").ConvertedValue.ToString());
+                            double itE = double.Parse(rec.GetFirst("Daily customer turnover VAT group E").ConvertedValue.ToString());
+                            double itF = double.Parse(rec.GetFirst("Daily customer turnover Alte tax").ConvertedValue.ToString());
                             #endregion
 
                             //next 6 - daily vat
@@ -627,9 +627,9 @@ namespace FMReaderRO {
                             add(sb, Ro.strDailyInvoicesPref);
                             addLR(sb, Ro.strReportClients, dailyInvoices.ToString().PadLeft(4, ' '));
 
-                            addLR(sb, "TL", d2s(itA + itB + itC + itD + dtE2 + dtF2), '_');
+                            addLR(sb, "TL", d2s(itA + itB + itC + itD + itE + itF), '_');
                             addLR(sb, "TVA", d2s(vat_total_invoices), '_');
-                            addLR(sb, "TL ALTE TAXE", d2s(dtF2), '_');
+                            addLR(sb, "TL ALTE TAXE", d2s(itF), '_');
 
                             //add signature
                             var dailyEJSignature = BitConverter.ToString(rec.GetFirst("Daily signature").Value).Replace("-", "");
@@ -656,8 +656,8 @@ namespace FMReaderRO {
                             totalBonsB += itB;
                             totalBonsC += itC;
                             totalBonsD += itD;
-                            totalBonsE += dtE2;
-                            totalBonsF += dtF2;
+                            totalBonsE += itE;
+                            totalBonsF += itF;
                             break;
                         case FMrecordCode.Logo:
                             try {
@@ -715,9 +715,9 @@ namespace FMReaderRO {
                 } else {
                     // On screen, the logo is pasted where "RL" would be, and three columns are
                     // reserved for it when the padding is worked out.
-                    int cnt = 3;
-                    var cnt2 = (Dump.SymbolsPerRow - cnt - rlNumber.Length - 1) / 2;
-                    for (int i = 0; i < cnt2; i++) {
+                    int logoColumns = 3;
+                    var leftPadding = (Dump.SymbolsPerRow - logoColumns - rlNumber.Length - 1) / 2;
+                    for (int i = 0; i < leftPadding; i++) {
                         rtb.AppendText(" ");
                     }
                     IDataObject idataobj = null;
@@ -735,7 +735,7 @@ namespace FMReaderRO {
                     rtb.ReadOnly = true;
                     rtb.AppendText(" ");
                     rtb.AppendText(rlNumber);
-                    for (int i = 0, cnt3 = Dump.SymbolsPerRow - cnt - cnt2 - rlNumber.Length - 1; i < cnt3; i++) {
+                    for (int i = 0, cnt3 = Dump.SymbolsPerRow - logoColumns - leftPadding - rlNumber.Length - 1; i < cnt3; i++) {
                         rtb.AppendText(" ");
                     }
                     rtb.AppendText(nl);
@@ -1497,14 +1497,13 @@ namespace FMReaderRO {
         void checkEJ(string fileNameFull, RichTextBox rtb) {
             try {
                 var resp = Translator.TranslateText("Number of successful processed receipts: ");
-                var fileName = fileNameFull;
                 var ind = 0;
                 var receiptCalcSuccess = 0;
                 var band = 0;
                 var hashIndEnd = 0;
                 var lenght = 0;
 
-                var bytez = File.ReadAllBytes(fileName);
+                var bytez = File.ReadAllBytes(fileNameFull);
                 var fullStr = Program.Enc.GetString(bytez);
                 var rtbText = rtb.Text;
 
@@ -1512,10 +1511,10 @@ namespace FMReaderRO {
                 ind++;
                 for (int i = 0; i < alllines.Length - 1; i++) {
 
-                    string test1 = alllines[i].Trim(SP);
-                    var test2 = alllines[i + 1].Trim(SP);
+                    string line = alllines[i].Trim(SP);
+                    var nextLine = alllines[i + 1].Trim(SP);
 
-                    if (patterns.Any(p => test1.ToLower().StartsWith(p.ToLower()))) {
+                    if (patterns.Any(p => line.ToLower().StartsWith(p.ToLower()))) {
                         var rawTextTemp = alllines[i];
                         // A line that starts with one of the patterns (case ignored) sets the
                         // start of hashed data to the beginning of the line after it.
@@ -1524,14 +1523,14 @@ namespace FMReaderRO {
 
                     // Two lines of exactly 32 hex characters in a row are taken as one
                     // 64-character SHA-256 hash.
-                    if (test1.Length == 32 && test2.Length == 32 && OnlyHexInString(test1) && OnlyHexInString(test2)) {
+                    if (line.Length == 32 && nextLine.Length == 32 && OnlyHexInString(line) && OnlyHexInString(nextLine)) {
                         receiptCalcSuccess++;
                         var combo = alllines[i] + Program.NL + alllines[i + 1];
                         hashIndEnd = fullStr.IndexOf(combo);
                         // The byte range is taken from positions in the decoded string, and the
                         // hash is then computed over the raw file bytes.
                         lenght = hashIndEnd - band;
-                        var hash_readed = test1 + test2;
+                        var hash_readed = line + nextLine;
                         var hash_calc = BitConverter.ToString(Sha.ComputeHash(bytez, band, lenght)).Replace("-", "");
                         if (hash_readed != hash_calc) {
                             rtb.SelectionStart = rtbText.IndexOf(alllines[i]);
