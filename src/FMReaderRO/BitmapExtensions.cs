@@ -221,10 +221,10 @@ namespace FMReaderRO
                     int avg = (int)((myPixel.R * .3) + (myPixel.G * .59) + (myPixel.B * .11));
                     // Reverses the bit order within each byte, because BitArray.CopyTo puts bit 0
                     // in the low bit. For example, position 0 maps to 7 and position 9 maps to 14.
-                    int n1 = 8 - (pixelPosition % 8) + (pixelPosition - (pixelPosition % 8)) - 1;
+                    int bitIndex = 8 - (pixelPosition % 8) + (pixelPosition - (pixelPosition % 8)) - 1;
                     // The leftover pixels of a last partial byte map past the end and are dropped.
-                    if (n1 < bits.Length)
-                        bits[n1] = avg > threshold;
+                    if (bitIndex < bits.Length)
+                        bits[bitIndex] = avg > threshold;
                     pixelPosition++;
                 }
             }
